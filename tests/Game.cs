@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The stand-in engine's scene, time and input are global: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Game
+{
+    /// <summary>
+    /// A fresh start: the engine emptied, the first-instance flags of GameManager and GUIController
+    /// cleared, saved progress wiped unless kept, the log captured; the host then starts the game
+    /// unless only the engine is wanted.
+    /// </summary>
+    public static StringWriter Start(bool keepProgress = false, bool host = true)
+    {
+        typeof(GameManager).GetField("objCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(GUIController).GetField("menuCreated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        if (!keepProgress)
+        {
+            PlayerPrefs.DeleteAll();
+        }
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        Engine.Reset();
+        if (host)
+        {
+            Program.Start();
+            Run("wait 0.1");
+        }
+        return log;
+    }
+
+    public static void Run(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Program.Run(line);
+        }
+    }
+
+    /// <summary>From a fresh start to the given level's scene, through the levels panel and the loading scene.</summary>
+    public static StringWriter Play(int level = 1, GameManager.GameModes mode = GameManager.GameModes.normal)
+    {
+        StringWriter log = Start();
+        GameManager.instance.selectedMode = mode;
+        Run("tap GUIController.EnterChooseMode", "select Level" + level.ToString("00"), "tap GUIController.SelectLevel", "wait 2.1");
+        Assert.Equal("level" + level.ToString("00"), Application.loadedLevelName);
+        return log;
+    }
+}
