@@ -199,6 +199,7 @@ public static class Program
             : name == "protectionsFromGameModeLabel" ? content("panelContinue")
             : gui.transform);
         controller.bigLevel.transform.parent = New("bigLevelBox", content("panelGame")).transform;
+        controller.panelVideoUnlockLevels.SetActive(false);
         controller.failSplash.AddComponent<Animator>();
         New("Clock", content("panelVideoAddProtection"));
         controller.summaryStars = new[] { 1, 2, 3 }.Select(i => New("summaryStar" + i, content("panelSummary")).AddComponent<UISprite>()).ToArray();
@@ -241,10 +242,7 @@ public static class Program
 
         New("LoadMap").AddComponent<LoadMap>().mapPrefab = Engine.Prefab(New("map"));
 
-        // The HUD faces the camera one unit ahead of it, as GUIPositionController turns it.
         GameObject hud = New("HUD");
-        hud.transform.position = new Vector3(0f, 3f, -5f);
-        hud.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         hud.AddComponent<GUIPositionController>();
         TouchSteering steering = hud.AddComponent<TouchSteering>();
         steering.steeringWheel = HudButton(hud.transform, "steeringWheel", "Untagged", 0.2f, 0.3f, true);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -42,12 +43,24 @@ static class Game
     }
 
     /// <summary>From a fresh start to the given level's scene, through the levels panel and the loading scene.</summary>
-    public static StringWriter Play(int level = 1, GameManager.GameModes mode = GameManager.GameModes.normal)
+    public static StringWriter Play(int level = 1, GameManager.GameModes mode = GameManager.GameModes.normal, bool keepProgress = false)
     {
-        StringWriter log = Start();
+        StringWriter log = Start(keepProgress);
         GameManager.instance.selectedMode = mode;
         Run("tap GUIController.EnterChooseMode", "select Level" + level.ToString("00"), "tap GUIController.SelectLevel", "wait 2.1");
         Assert.Equal("level" + level.ToString("00"), Application.loadedLevelName);
         return log;
+    }
+
+    /// <summary>The GUI's panels that are up, by name.</summary>
+    public static string Panels()
+    {
+        return string.Join(" ", GUIController.instance.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "uiRoot").Select(t => t.name));
+    }
+
+    /// <summary>A level button's part: "Lock", "Label - score" or "Stars".</summary>
+    public static Transform LevelButton(int level, string part)
+    {
+        return GameObject.Find("Level" + level.ToString("00")).transform.GetChild(1).FindChild(part);
     }
 }
