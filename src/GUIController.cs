@@ -458,17 +458,16 @@ public class GUIController : SingletonBehaviour<GUIController>
                 panelSummary.SetActive(true);
                 currentMenu = panelSummary;
                 summaryScore.text = GameManager.instance.levelScores[GameManager.instance.selectedCar][GameManager.instance.currentLevel].ToString();
-                summaryBestTime.text = GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel].ToString("00:00");
-                // guiTime is in seconds; e.g. 125 gives "02:05". The minute part is not floored,
-                // so "00" rounds it (e.g. 150 s shows 03:30).
-                summaryTime.text = (Timer.instance.guiTime / 60f).ToString("00") + ":" + (Timer.instance.guiTime % 60f).ToString("00");
-                summaryTargetTime.text = (GameManager.instance.targetTimes[GameManager.instance.currentLevel] / 60f).ToString("00") + ":" + (GameManager.instance.targetTimes[GameManager.instance.currentLevel] % 60f).ToString("00");
+                summaryBestTime.text = string.Format("{0:00}:{1:00}", (int)GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel] / 60, (int)GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel] % 60);
+                // Times show whole minutes and whole seconds, as the Timer does: 119.6 s gives "01:59".
+                summaryTime.text = string.Format("{0:00}:{1:00}", (int)Timer.instance.guiTime / 60, (int)Timer.instance.guiTime % 60);
+                summaryTargetTime.text = string.Format("{0:00}:{1:00}", (int)GameManager.instance.targetTimes[GameManager.instance.currentLevel] / 60, (int)GameManager.instance.targetTimes[GameManager.instance.currentLevel] % 60);
                 summaryLevelNumber.text = "MISSION " + (GameManager.instance.currentLevel + 1);
-                // Stars from the earned count onward are hidden; with score 2 and three sprites
-                // only the third is hidden.
-                for (int i = Timer.instance.score; i < summaryStars.Length; i++)
+                // Each star shows when its index is below the earned count; with score 2 and three
+                // sprites only the third is hidden.
+                for (int i = 0; i < summaryStars.Length; i++)
                 {
-                    summaryStars[i].enabled = false;
+                    summaryStars[i].enabled = i < Timer.instance.score;
                 }
                 AnimateShow(panelSummary);
                 AdsManager.instance.ShowAd(AdsManager.AdPlacement.GamePass);
@@ -491,8 +490,8 @@ public class GUIController : SingletonBehaviour<GUIController>
         failSplash.SetActive(false);
         Time.timeScale = 0f;
         currentMenu = panelSummaryFailed;
-        summaryFailedBestTime.text = GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel].ToString("00:00");
-        summaryFailedTargetTime.text = (GameManager.instance.targetTimes[GameManager.instance.currentLevel] / 60f).ToString("00") + ":" + (GameManager.instance.targetTimes[GameManager.instance.currentLevel] % 60f).ToString("00");
+        summaryFailedBestTime.text = string.Format("{0:00}:{1:00}", (int)GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel] / 60, (int)GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel] % 60);
+        summaryFailedTargetTime.text = string.Format("{0:00}:{1:00}", (int)GameManager.instance.targetTimes[GameManager.instance.currentLevel] / 60, (int)GameManager.instance.targetTimes[GameManager.instance.currentLevel] % 60);
         summaryFailedLevelNumber.text = "MISSION " + (GameManager.instance.currentLevel + 1);
         panelSummaryFailed.SetActive(true);
         AnimateShow(panelSummaryFailed);
@@ -681,10 +680,14 @@ public class GUIController : SingletonBehaviour<GUIController>
 
     public void SensitivityUp()
     {
+        GameManager.instance.settings.sensitivity = Mathf.Min(GameManager.instance.settings.sensitivity + 1, 10);
+        UpdateSensitivityGrid();
     }
 
     public void SensitivityDown()
     {
+        GameManager.instance.settings.sensitivity = Mathf.Max(GameManager.instance.settings.sensitivity - 1, 1);
+        UpdateSensitivityGrid();
     }
 
     void UpdateSensitivityGrid()
@@ -781,8 +784,10 @@ public class GUIController : SingletonBehaviour<GUIController>
         switch (currentRewardType)
         {
             case RewardType.CAR:
+                AdsManager.instance.ShowRewardedVideo(gameObject);
                 break;
             case RewardType.PROTECTIONS:
+                AdsManager.instance.ShowRewardedVideo(gameObject);
                 break;
         }
     }

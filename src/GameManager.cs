@@ -19,11 +19,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 	[HideInInspector]
 	public bool everythingSet;
 	private bool _removeAds;
-	/// <summary>
-	/// The setter ignores the assigned value and always stores true, so assigning false still marks
-	/// ads as removed.
-	/// </summary>
-	public bool removeAds { get { return _removeAds; } set { _removeAds = true; PlayerPrefsX.SetBool("RemoveAds", _removeAds); } }
+	public bool removeAds { get { return _removeAds; } set { _removeAds = value; PlayerPrefsX.SetBool("RemoveAds", _removeAds); } }
 	private bool _crashProtectionBought;
 	public bool crashProtectionBought { get { return _crashProtectionBought; } set { _crashProtectionBought = value; PlayerPrefsX.SetBool("CrashProtectionBought", _crashProtectionBought); } }
 
@@ -150,11 +146,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			// The first level of each car is always playable, even on a fresh save.
 			levelsUnlocked[0][0] = 1; levelsUnlocked[1][0] = 1; levelsUnlocked[2][0] = 1;
 			unlockedAstronauts = PlayerPrefsX.GetBoolArray("UnlockedAstronauts", false, 3);
-			// Only the first astronaut stays unlocked after every launch; the saved flags for the
-			// other two are overwritten with false in memory.
+			// The first astronaut is always unlocked; the others keep their saved flags.
 			unlockedAstronauts[0] = true;
-			unlockedAstronauts[1] = false;
-			unlockedAstronauts[2] = false;
 			levelScores[0] = PlayerPrefsX.GetIntArray("LevelScoresCar0", 0, levels);
 			levelScores[1] = PlayerPrefsX.GetIntArray("LevelScoresCar1", 0, levels);
 			levelScores[2] = PlayerPrefsX.GetIntArray("LevelScoresCar2", 0, levels);

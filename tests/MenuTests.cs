@@ -96,15 +96,33 @@ public class MenuTests
         Assert.Equal(1, GameManager.instance.levelsUnlocked[0][3]);
         Assert.True(GameManager.instance.IsModeUnlocked(GameManager.GameModes.fun));
 
-        Game.Run("tap GameManager.UnlockAllLevels");
+        // A car unlocked stays unlocked, and its lock is taken away in the menu.
+        Game.Run("tap GameManager.UnlockAstronaut 1");
+        Game.Start(keepProgress: true);
+        Assert.Equal(new[] { true, true, false }, GameManager.instance.unlockedAstronauts);
+        Game.Run("tap GUIController.SetUnlockCar 1");
+        Assert.True(GameObject.Find("lock1") == null && GameObject.Find("lock2") != null);
+
+        Game.Run("tap GameManager.UnlockAllLevels", "tap GameManager.UnlockAllAstronauts");
         Game.Start(keepProgress: true);
         Assert.All(GameManager.instance.levelsUnlocked, car => Assert.All(car, level => Assert.Equal(1, level)));
+        Assert.All(GameManager.instance.unlockedAstronauts, Assert.True);
     }
 
     [Fact]
-    public void SettingsAreKeptAndTheMusicToggleFollowsThem()
+    public void SettingsAreKeptAndTheMusicToggleAndSensitivityButtonsChangeThem()
     {
         Game.Start();
+        for (int press = 0; press < 6; press++)
+        {
+            Game.Run("tap GUIController.SensitivityUp");
+        }
+        Assert.Equal(10, PlayerPrefs.GetInt("Sensitivity"));
+        for (int press = 0; press < 10; press++)
+        {
+            Game.Run("tap GUIController.SensitivityDown");
+        }
+        Assert.Equal(1, GameManager.instance.settings.sensitivity);
         GameManager.instance.settings.muteMusic = true;
         Game.Run("tap GameManager.MusicToggle");
         Assert.True(GameManager.instance.GetComponent<AudioSource>().mute);
@@ -114,7 +132,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void RestorePurchasesRestoresNothingAndKeyRWipesSavedProgress()
+    public void RestorePurchasesRestoresNothingKeyRWipesSavedProgressAndRemoveAdsStoresWhatIsSet()
     {
         StringWriter log = Game.Start();
         Game.Run("tap GUIController.RestorePruchases", "tap GameManager.UnlockLevel 2");
@@ -123,5 +141,9 @@ public class MenuTests
         Game.Run("key R", "wait 0.03");
         Assert.False(PlayerPrefs.HasKey("LevelsUnlockedCar0"));
         Assert.Equal(1, GameManager.instance.levelsUnlocked[0][2]);
+
+        GameManager.instance.removeAds = true;
+        GameManager.instance.removeAds = false;
+        Assert.False(GameManager.instance.removeAds || PlayerPrefsX.GetBool("RemoveAds", true));
     }
 }

@@ -146,19 +146,27 @@ public class PlayTests
     public void WinSavesTheResultShowsTheSummaryAndGoesOn()
     {
         StringWriter log = Game.Play();
-        Timer.instance.guiTime = 75.4f;
+        Timer.instance.guiTime = 119.6f;
         Game.Run("wait 0.03", "tap GameManager.GameOver true", "wait 1");
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("panelSummary", Game.Panels());
-        Assert.Equal(2, GameManager.instance.levelStars[0][0]);
+        Assert.Equal(1, GameManager.instance.levelStars[0][0]);
         Assert.Equal(1, PlayerPrefsX.GetIntArray("LevelsUnlockedCar0", 0, 10)[1]);
-        Assert.Equal(GameManager.instance.levelScores[0][0].ToString(), GUIController.instance.summaryScore.text);
-        Assert.Equal(new[] { true, true, false }, GUIController.instance.summaryStars.Select(s => s.enabled));
+        GUIController gui = GUIController.instance;
+        Assert.Equal(GameManager.instance.levelScores[0][0].ToString(), gui.summaryScore.text);
+        Assert.Equal("01:59 01:59 01:00", gui.summaryTime.text + " " + gui.summaryBestTime.text + " " + gui.summaryTargetTime.text);
+        Assert.Equal(new[] { true, false, false }, gui.summaryStars.Select(s => s.enabled));
         Assert.Contains("Ad: GamePass", log.ToString());
 
-        Game.Run("tap GUIController.NextLevel", "wait 2.1");
-        Assert.Equal("level02", Application.loadedLevelName);
+        // A three-star retry shows all three stars again.
         Game.Run("tap GUIController.Retry", "wait 2.1");
+        Timer.instance.guiTime = 75.4f;
+        GameManager.instance.targetTimes[0] = 150f;
+        Game.Run("wait 0.03", "tap GameManager.GameOver true");
+        Assert.Equal(new[] { true, true, true }, gui.summaryStars.Select(s => s.enabled));
+        Assert.Equal("01:15 01:15 02:30", gui.summaryTime.text + " " + gui.summaryBestTime.text + " " + gui.summaryTargetTime.text);
+
+        Game.Run("tap GUIController.NextLevel", "wait 2.1");
         Assert.Equal("level02", Application.loadedLevelName);
         Game.Run("tap GUIController.LoadMainMenu", "wait 2.1");
         Assert.Equal("menu", Application.loadedLevelName);
@@ -168,7 +176,9 @@ public class PlayTests
     [Fact]
     public void LossShowsTheFailSplashThenTheFailedSummary()
     {
-        StringWriter log = Game.Play();
+        PlayerPrefs.DeleteAll();
+        PlayerPrefsX.SetFloatArray("LevelTimesCar0", new[] { 119.6f, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+        StringWriter log = Game.Play(keepProgress: true);
         Game.Run("tap GameManager.GameOver false", "wait 1.9");
         Assert.Equal("fail", GUIController.instance.failSplash.GetComponent<Animator>().state);
         Assert.Equal("failSplash", Game.Panels());
@@ -177,7 +187,8 @@ public class PlayTests
         Game.Run("wait 0.2");
         Assert.Equal("panelSummaryFailed", Game.Panels());
         Assert.Equal(0f, Time.timeScale);
-        Assert.Equal("MISSION 1 01:00", GUIController.instance.summaryFailedLevelNumber.text + " " + GUIController.instance.summaryFailedTargetTime.text);
+        GUIController gui = GUIController.instance;
+        Assert.Equal("MISSION 1 01:59 01:00", gui.summaryFailedLevelNumber.text + " " + gui.summaryFailedBestTime.text + " " + gui.summaryFailedTargetTime.text);
     }
 
     [Fact]
@@ -215,12 +226,19 @@ public class PlayTests
     }
 
     [Fact]
-    public void CrashWithNoProtectionLeftOffersAVideoAndClosingItEndsTheRun()
+    public void CrashWithNoProtectionLeftOffersAVideoThatCreditsOneAndClosingItEndsTheRun()
     {
         Game.Play();
         Game.Run("tap GUIController.ShowContinue");
         Assert.Equal("panelVideoAddProtection", Game.Panels());
-        Game.Run("tap GUIController.CloseVideoPanels", "wait 2.1");
+        Game.Run("tap GUIController.PlayVideo");
+        Assert.Equal("panelContinue", Game.Panels());
+        Assert.Equal("1", GUIController.instance.protectionsFromGameModeLabel.text);
+        Game.Run("tap GUIController.UseContinue");
+        Assert.Equal("panelGame", Game.Panels());
+        Assert.Equal(0, PlayerPrefs.GetInt("ProtectionFromModenormal", -1));
+
+        Game.Run("tap GUIController.ShowContinue", "tap GUIController.CloseVideoPanels", "wait 2.1");
         Assert.Equal("panelSummaryFailed", Game.Panels());
     }
 
