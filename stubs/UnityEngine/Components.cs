@@ -72,8 +72,8 @@ namespace UnityEngine
 
     public enum RigidbodyConstraints
     {
-        None = 0,
-        FreezeAll = 126
+        None,
+        FreezeAll
     }
 
     public class Rigidbody : Component
