@@ -130,7 +130,10 @@ namespace UnityEngine
             return t.parent == null ? t : t.parent.Root();
         }
 
-        /// <summary>Calls the named method of any visibility, if the component has one and is alive, enabled and active.</summary>
+        /// <summary>
+        /// Calls the named method of any visibility, if the component has one and is alive, enabled
+        /// and active; Awake also reaches a disabled one, and OnDisable comes whenever it is sent.
+        /// </summary>
         internal static bool Send(Component c, string name, params object[] args)
         {
             Behaviour b = c as Behaviour;
@@ -163,7 +166,7 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Awake (once) and OnEnable for the components of an object that has come alive.</summary>
+        /// <summary>Awake (once) and OnEnable for a component that has come alive.</summary>
         internal static void Wake(Component c)
         {
             Behaviour b = c as Behaviour;
