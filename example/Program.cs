@@ -48,12 +48,25 @@ public static class Program
                 case "":
                     break;
                 case "tap":
-                    Tap(words[1], words.Length > 2 ? words[2] : null);
+                    Tap(words[1], words.Skip(2).ToArray());
+                    break;
+                case "set":
+                    object owner;
+                    MemberInfo field = Member(words[1], out owner);
+                    if (field is FieldInfo)
+                    {
+                        ((FieldInfo)field).SetValue(owner, Convert(words[2], ((FieldInfo)field).FieldType));
+                    }
+                    else
+                    {
+                        ((PropertyInfo)field).SetValue(owner, Convert(words[2], ((PropertyInfo)field).PropertyType));
+                    }
                     break;
                 case "select":
                     UICamera.selectedObject = GameObject.Find(words[1]) ?? throw new ArgumentException("no active object " + words[1]);
                     break;
                 case "touch":
+                    Engine.touches.RemoveAll(t => t.fingerId == int.Parse(words[1]));
                     Engine.touches.Add(new Touch { fingerId = int.Parse(words[1]), position = new Vector2(Number(words[2]), Number(words[3])), phase = Enum.Parse<TouchPhase>(words[4]) });
                     break;
                 case "tilt":
@@ -70,14 +83,15 @@ public static class Program
                     break;
                 case "show":
                     Console.WriteLine("scene " + Application.loadedLevelName + ", time scale " + Time.timeScale);
-                    Show(GUIController.instance);
-                    Show(Object.FindObjectOfType(typeof(GUIPositionController)) as Component);
+                    foreach (GameObject root in Engine.Roots())
+                    {
+                        Show(root.transform);
+                    }
                     break;
                 case "print":
                     object target;
                     MemberInfo member = Member(words[1], out target);
-                    object value = member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target);
-                    Console.WriteLine(words[1] + " = " + Format(value));
+                    Console.WriteLine(words[1] + " = " + Format(Value(member, target)));
                     break;
                 default:
                     throw new ArgumentException("unknown command");
@@ -95,16 +109,16 @@ public static class Program
     }
 
     /// <summary>
-    /// The button event: the public method on the live component, with the one argument given
-    /// (a bool, a number or an enum name); optional parameters take their defaults.
+    /// The button event or a check's call: the public method on the live component, with the
+    /// arguments given in order (bools, numbers or enum names); optional parameters take their defaults.
     /// </summary>
-    static void Tap(string name, string argument)
+    static void Tap(string name, string[] arguments)
     {
         object target;
-        Member(name, out target);
-        int given = argument == null ? 0 : 1;
-        MethodInfo method = target.GetType().GetMethods().First(m => m.Name == name.Split('.')[1] && m.GetParameters().Length >= given && m.GetParameters().Skip(given).All(p => p.IsOptional));
-        method.Invoke(target, method.GetParameters().Select((p, i) => i < given ? Convert(argument, p.ParameterType) : p.DefaultValue).ToArray());
+        MemberInfo member = Member(name, out target);
+        MethodInfo method = target.GetType().GetMethods().FirstOrDefault(m => m.Name == member.Name && m.GetParameters().Length >= arguments.Length && m.GetParameters().Skip(arguments.Length).All(p => p.IsOptional))
+            ?? throw new ArgumentException(member.Name + " does not take " + arguments.Length + " argument(s)");
+        method.Invoke(target, method.GetParameters().Select((p, i) => i < arguments.Length ? Convert(arguments[i], p.ParameterType) : p.DefaultValue).ToArray());
     }
 
     static object Convert(string text, Type type)
@@ -112,13 +126,24 @@ public static class Program
         return type.IsEnum ? Enum.Parse(type, text) : System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>"Type.member" of the live component of that type.</summary>
+    /// <summary>"Type.member[.member…]": the last member, and its owner reached from the live component of that type.</summary>
     static MemberInfo Member(string name, out object target)
     {
         string[] parts = name.Split('.');
-        Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[0])).FirstOrDefault(t => t != null) ?? throw new ArgumentException("no type " + parts[0]);
+        Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(parts[0]) ?? a.GetType("UnityEngine." + parts[0])).FirstOrDefault(t => t != null) ?? throw new ArgumentException("no type " + parts[0]);
         target = Object.FindObjectOfType(type) ?? throw new ArgumentException("no live " + parts[0]);
-        return type.GetMember(parts[1]).FirstOrDefault() ?? throw new ArgumentException("no member " + name);
+        MemberInfo member = null;
+        foreach (string part in parts.Skip(1))
+        {
+            target = member == null ? target : Value(member, target) ?? throw new ArgumentException(member.Name + " is null");
+            member = target.GetType().GetMember(part).FirstOrDefault() ?? throw new ArgumentException("no member " + part + " in " + target.GetType().Name);
+        }
+        return member ?? throw new ArgumentException("no member named");
+    }
+
+    static object Value(MemberInfo member, object target)
+    {
+        return member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target);
     }
 
     static string Format(object value)
@@ -253,7 +278,7 @@ public static class Program
         steering.gearButton = HudButton(hud.transform, "gear", "gear", -0.4f, 0.2f, false);
         Transform gearSprites = New("gearSprites", steering.gearButton).transform;
         New("forward", gearSprites);
-        New("reverse", gearSprites);
+        New("reverse", gearSprites).SetActive(false);
 
         Timer timer = New("Timer", hud.transform).AddComponent<Timer>();
         Fill(timer, name => timer.transform);

@@ -46,8 +46,7 @@ static class Game
     public static StringWriter Play(int level = 1, GameManager.GameModes mode = GameManager.GameModes.normal, bool keepProgress = false)
     {
         StringWriter log = Start(keepProgress);
-        GameManager.instance.selectedMode = mode;
-        Run("tap GUIController.EnterChooseMode", "select Level" + level.ToString("00"), "tap GUIController.SelectLevel", "wait 2.1");
+        Run("set GameManager.selectedMode " + mode, "tap GUIController.EnterChooseMode", "select Level" + level.ToString("00"), "tap GUIController.SelectLevel", "wait 2.1");
         Assert.Equal("level" + level.ToString("00"), Application.loadedLevelName);
         return log;
     }

@@ -54,8 +54,7 @@ public class MenuTests
         PlayerPrefsX.SetIntArray("LevelStarsCar1", new[] { 3, 1, 0, 0, 0, 0, 0, 0, 0, 0 });
         PlayerPrefsX.SetIntArray("LevelScoresCar1", new[] { 2880, 900, 0, 0, 0, 0, 0, 0, 0, 0 });
         Game.Start(keepProgress: true);
-        GameManager.instance.selectedCar = 1;
-        Game.Run("tap GUIController.EnterChooseMode");
+        Game.Run("set GameManager.selectedCar 1", "tap GUIController.EnterChooseMode");
 
         Assert.Equal(new[] { false, false, true }, new[] { 1, 2, 3 }.Select(level => Game.LevelButton(level, "Lock").gameObject.activeSelf));
         Assert.Equal("2880 900", Game.LevelButton(1, "Label - score").GetComponent<UILabel>().text + " " + Game.LevelButton(2, "Label - score").GetComponent<UILabel>().text);

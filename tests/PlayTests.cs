@@ -14,8 +14,7 @@ public class PlayTests
     public void LevelLoadsThroughTheLoadingSceneShowsItsNumberSpawnsTheMapAndTimesWithTheModesBonus()
     {
         Game.Start();
-        GameManager.instance.selectedMode = GameManager.GameModes.fun;
-        Game.Run("tap GUIController.EnterChooseMode", "select Level01", "tap GUIController.SelectLevel", "wait 1.9");
+        Game.Run("set GameManager.selectedMode fun", "tap GUIController.EnterChooseMode", "select Level01", "tap GUIController.SelectLevel", "wait 1.9");
         Assert.Equal("loading", Application.loadedLevelName);
         Game.Run("wait 0.2");
         Assert.Equal("level01", Application.loadedLevelName);
@@ -26,11 +25,9 @@ public class PlayTests
         Assert.Equal("00:02 SEC", Find("timerMesh").GetComponent<UILabel>().text);
 
         // Fun mode adds 30 s to the 60 s target: 80 s keeps three stars, 90 s drops one.
-        Timer.instance.guiTime = 80f;
-        Game.Run("wait 0.03");
+        Game.Run("set Timer.guiTime 80", "wait 0.03");
         Assert.Equal(3, Timer.instance.score);
-        Timer.instance.guiTime = 90f;
-        Game.Run("wait 0.03");
+        Game.Run("set Timer.guiTime 90", "wait 0.03");
         Assert.Equal(2, Timer.instance.score);
     }
 
@@ -39,17 +36,18 @@ public class PlayTests
     {
         Game.Play();
         TouchSteering steering = TouchSteering.instance;
-        Game.Run("touch 0 1152 144 Began", "touch 1 320 144 Began", "wait 0.03");
-        Assert.True(steering.gasValue > 0f && steering.breakValue == 0f);
-        Assert.InRange(steering.steerValue, 0.09f, 0.11f);
-        Game.Run("touch 0 128 144 Began", "wait 0.03");
+        Assert.True(Find("forward") != null && Find("reverse") == null);
+        Game.Run("touch 0 1152 144 Began", "touch 1 320 144 Began", "wait 0.1");
+        Assert.True(steering.gasValue > 0.3f && steering.breakValue == 0f);
+        Assert.InRange(steering.steerValue, 0.29f, 0.31f);
+        Game.Run("touch 1 128 144 Moved", "wait 0.1");
         Assert.InRange(steering.steerValue, -0.01f, 0.01f);
 
-        Game.Run("touch 0 960 144 Began", "wait 0.03");
+        Game.Run("touch 1 128 144 Ended", "touch 0 960 144 Moved", "wait 0.03");
         Assert.True(steering.handbrake);
-        Game.Run("touch 0 768 144 Began", "wait 0.03");
+        Game.Run("touch 0 768 144 Began", "wait 0.1");
         Assert.True(Find("reverse") != null && Find("forward") == null);
-        Game.Run("touch 0 1152 144 Stationary", "wait 0.03");
+        Game.Run("touch 0 1152 144 Moved", "wait 0.03");
         Assert.True(steering.breakValue > 0f && steering.gasValue == 0f);
     }
 
@@ -146,8 +144,7 @@ public class PlayTests
     public void WinSavesTheResultShowsTheSummaryAndGoesOn()
     {
         StringWriter log = Game.Play();
-        Timer.instance.guiTime = 119.6f;
-        Game.Run("wait 0.03", "tap GameManager.GameOver true", "wait 1");
+        Game.Run("set Timer.guiTime 119.6", "wait 0.03", "tap GameManager.GameOver true", "wait 1");
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("panelSummary", Game.Panels());
         Assert.Equal(1, GameManager.instance.levelStars[0][0]);
@@ -160,9 +157,8 @@ public class PlayTests
 
         // A three-star retry shows all three stars again.
         Game.Run("tap GUIController.Retry", "wait 2.1");
-        Timer.instance.guiTime = 75.4f;
         GameManager.instance.targetTimes[0] = 150f;
-        Game.Run("wait 0.03", "tap GameManager.GameOver true");
+        Game.Run("set Timer.guiTime 75.4", "wait 0.03", "tap GameManager.GameOver true");
         Assert.Equal(new[] { true, true, true }, gui.summaryStars.Select(s => s.enabled));
         Assert.Equal("01:15 01:15 02:30", gui.summaryTime.text + " " + gui.summaryBestTime.text + " " + gui.summaryTargetTime.text);
 
@@ -205,8 +201,7 @@ public class PlayTests
         Assert.Equal(Vector3.zero.ToString(), CarMain.instance.currentCar.rigidbody.velocity.ToString());
 
         Game.Play();
-        GameManager.instance.crashProtectionBought = true;
-        Game.Run("tap GUIController.ShowContinue");
+        Game.Run("set GameManager.crashProtectionBought true", "tap GUIController.ShowContinue");
         Assert.Equal("panelGame", Game.Panels());
     }
 
@@ -247,13 +242,13 @@ public class PlayTests
     {
         Game.Play();
         GUIController gui = GUIController.instance;
-        gui.UpdateProgressBar(0.756f, 3.2f, true);
+        Game.Run("tap GUIController.UpdateProgressBar 0.756 3.2 true");
         Assert.True(gui.progressBar.activeSelf && gui.parkingEngineWarning.enabled);
         Assert.Equal(0.756f, gui.progressBarValue.fillAmount);
         Assert.Equal("75% Speed: 3.20 km/h ( max 5km/h )", gui.parkingAcc.text + " " + gui.parkingSpeedLabel.text);
-        gui.UpdateProgressBar(1f, 0f, false);
+        Game.Run("tap GUIController.UpdateProgressBar 1 0 false");
         Assert.False(gui.parkingEngineWarning.enabled);
-        gui.DisableProgressBar();
+        Game.Run("tap GUIController.DisableProgressBar");
         Assert.False(gui.progressBar.activeSelf);
         Game.Run("tap GUIController.UpdateRank 12");
         Assert.Equal(new[] { "12", "12" }, gui.worldRanks.Select(label => label.text));

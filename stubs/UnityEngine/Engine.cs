@@ -29,7 +29,10 @@ namespace UnityEngine
         internal static int levelToLoad = -1;
         static int frameCount;
 
-        /// <summary>The touches and keys of the next frame; the acceleration lasts until changed.</summary>
+        /// <summary>
+        /// The touches and keys of the next frame; the acceleration lasts until changed. A finger stays
+        /// down, reported again at its last place as Stationary, until its touch has Ended or Canceled.
+        /// </summary>
         public static readonly List<Touch> touches = new List<Touch>();
         public static readonly List<KeyCode> keys = new List<KeyCode>();
         public static Vector3 acceleration;
@@ -105,6 +108,7 @@ namespace UnityEngine
             Input.touches = touches.ToArray();
             Input.keys = keys.ToArray();
             touches.Clear();
+            touches.AddRange(Input.touches.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled).Select(t => new Touch { fingerId = t.fingerId, position = t.position, phase = TouchPhase.Stationary }));
             keys.Clear();
             List<Behaviour> behaviours = Live().SelectMany(go => go.components).OfType<Behaviour>().ToList();
             foreach (Behaviour b in behaviours.Where(b => !b.started && b.enabled))
@@ -118,6 +122,12 @@ namespace UnityEngine
                 Step(r);
             }
             behaviours.ForEach(b => Send(b, "LateUpdate"));
+        }
+
+        /// <summary>The scene's root objects, in the order they were made.</summary>
+        public static List<GameObject> Roots()
+        {
+            return objects.Where(go => go.transform.parent == null).ToList();
         }
 
         internal static IEnumerable<GameObject> Live()
