@@ -153,7 +153,7 @@ public static class Program
 
     static void Show(Component root, string indent = "")
     {
-        if (root == null || !root.gameObject.activeSelf)
+        if (!root.gameObject.activeSelf)
         {
             return;
         }
