@@ -24,7 +24,8 @@ public static class Program
     }
 
     /// <summary>
-    /// Registers the scenes in build order (0 menu, 1..10 the levels, 11 loading) and loads the first.
+    /// Registers the scenes in build order (0 menu, 1..10 the levels, 11 loading), loads the first and
+    /// runs its first frame, as the engine does before a player can touch anything.
     /// </summary>
     public static void Start()
     {
@@ -36,6 +37,7 @@ public static class Program
         }
         Engine.AddScene("loading", () => New("Loader").AddComponent<Loader>());
         Engine.Load(0, false);
+        Engine.Frame(FrameTime);
     }
 
     public static void Run(string line)
