@@ -647,6 +647,7 @@ public class GUIController : SingletonBehaviour<GUIController>
     public void CloseBuyProtections()
     {
         panelVideoAddProtection.SetActive(false);
+        panelSummaryFailed.SetActive(true);
         AnimateShow(panelSummaryFailed);
     }
 

@@ -63,12 +63,12 @@ public class Timer : SingletonBehaviour<Timer>
     }
 
     /// <summary>
-    /// Restarts the clock and restores all stars; score itself is left as it was until Update
-    /// lowers it again.
+    /// Restarts the clock and restores all stars and the score.
     /// </summary>
     public void Reset()
     {
         guiTime = 0f;
+        score = 3;
 
         star1.enabled = true;
         star2.enabled = true;

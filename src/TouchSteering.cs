@@ -620,7 +620,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
             if (!steering)
             {
                 //Back to center
-                if (Mathf.Abs(buttonSteerValue) > 0.1f)
+                if (Mathf.Abs(accX) > 0.1f)
                 {
                     accX -= steeringWheelRotationSpeed * Time.deltaTime * Mathf.Sign(accX);
                 }

@@ -233,6 +233,8 @@ public class PlayTests
         Assert.Equal("panelGame", Game.Panels());
         Assert.Equal(0, PlayerPrefs.GetInt("ProtectionFromModenormal", -1));
 
+        Game.Run("tap GUIController.ShowContinue", "tap GUIController.CloseBuyProtections");
+        Assert.Equal("panelSummaryFailed", Game.Panels());
         Game.Run("tap GUIController.ShowContinue", "tap GUIController.CloseVideoPanels", "wait 2.1");
         Assert.Equal("panelSummaryFailed", Game.Panels());
     }

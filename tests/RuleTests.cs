@@ -94,5 +94,7 @@ public class RuleTests
             Assert.Equal(new[] { scores[i] > 0, scores[i] > 1, scores[i] > 2 }, new[] { timer.star1.enabled, timer.star2.enabled, timer.star3.enabled });
         }
         Assert.Equal("03:00 SEC", timer.timerMesh.text);
+        timer.Reset();
+        Assert.Equal(3, timer.score);
     }
 }
