@@ -24,8 +24,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 	public bool crashProtectionBought { get { return _crashProtectionBought; } set { _crashProtectionBought = value; PlayerPrefsX.SetBool("CrashProtectionBought", _crashProtectionBought); } }
 
 	public void Pause() {
-		SingletonBehaviour<TouchSteering>.instance.enabled = false;
-		SingletonBehaviour<CarMain>.instance.currentCar.SoundOff();
+		TouchSteering.instance.enabled = false;
+		CarMain.instance.currentCar.SoundOff();
 		Time.timeScale = 0;
 	}
 	public bool inGame;
@@ -82,8 +82,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 	}
 	
 	public void Resume() {
-		SingletonBehaviour<TouchSteering>.instance.enabled = true;
-		SingletonBehaviour<CarMain>.instance.currentCar.SoundOn();
+		TouchSteering.instance.enabled = true;
+		CarMain.instance.currentCar.SoundOn();
 		Time.timeScale = 1;
 	}
 	
@@ -100,7 +100,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
     private AudioSource winSoundSource;
 	
 	public void GameOver(bool win, bool drown = false) {
-		SingletonBehaviour<TouchSteering>.instance.enabled = false;
+		TouchSteering.instance.enabled = false;
 		this.win = win;
 		gameEnded = true;
 		if (win) {
@@ -119,8 +119,8 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			}
 			AdsManager.instance.ShowAd(AdsManager.AdPlacement.GameOver);
 		}
-		SingletonBehaviour<CarMain>.instance.currentCar.SoundOff();
-		SingletonBehaviour<GUIController>.instance.GameOver(win);
+		CarMain.instance.currentCar.SoundOff();
+		GUIController.instance.GameOver(win);
 	}
 	
 	void Awake () {

@@ -38,7 +38,7 @@ public class Timer : SingletonBehaviour<Timer>
 
         // Target time for the current level plus the mode's bonus from Reset; until Reset runs the
         // bonus is zero, as in normal mode.
-        float time = SingletonBehaviour<GameManager>.instance.targetTimes[SingletonBehaviour<GameManager>.instance.currentLevel] + _additionalTime;
+        float time = GameManager.instance.targetTimes[GameManager.instance.currentLevel] + _additionalTime;
 
         if(guiTime >= time)
         {
@@ -74,7 +74,7 @@ public class Timer : SingletonBehaviour<Timer>
         star2.enabled = true;
         star3.enabled = true;
 
-        switch(SingletonBehaviour<GameManager>.instance.selectedMode)
+        switch(GameManager.instance.selectedMode)
         {
             case GameManager.GameModes.normal: _additionalTime = 0;
                 break;

@@ -17,22 +17,22 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 
     public bool wheelSteering
     {
-        get { return SingletonBehaviour<GameManager>.instance.settings.wheelSteering; }
+        get { return GameManager.instance.settings.wheelSteering; }
     }
 
     public bool buttonSteering
     {
-        get { return SingletonBehaviour<GameManager>.instance.settings.buttonSteering; }
+        get { return GameManager.instance.settings.buttonSteering; }
     }
 
     public bool tiltSteering
     {
-        get { return SingletonBehaviour<GameManager>.instance.settings.tiltSteering; }
+        get { return GameManager.instance.settings.tiltSteering; }
     }
 
     private bool rightHanded
     {
-        get { return SingletonBehaviour<GameManager>.instance.settings.rightHanded; }
+        get { return GameManager.instance.settings.rightHanded; }
     }
 
     public float steerValue;
@@ -210,7 +210,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
             return;
         }
 
-       if (SingletonBehaviour<GameManager>.instance.settings.rightHanded)
+       if (GameManager.instance.settings.rightHanded)
         {
             gasHudElement.AlignPosition = HudElementController.BorderPart.RightBottom;
             gasHudElement.ScreenPositionOffset.x = -Mathf.Abs(gasOffset.x);
@@ -424,7 +424,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
                     {
                         if (forwardGear)
                         {
-                            gasValue = Mathf.Lerp(lastGasValue, 1, Time.deltaTime * (2 + SingletonBehaviour<GameManager>.instance.settings.sensitivity / 2));
+                            gasValue = Mathf.Lerp(lastGasValue, 1, Time.deltaTime * (2 + GameManager.instance.settings.sensitivity / 2));
                             lastGasValue = gasValue;
                             lastBrakeValue = 0;
 
@@ -432,7 +432,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
                         }
                         else
                         {
-                            breakValue = Mathf.Lerp(lastBrakeValue, 1, Time.deltaTime * (2 + SingletonBehaviour<GameManager>.instance.settings.sensitivity / 2));
+                            breakValue = Mathf.Lerp(lastBrakeValue, 1, Time.deltaTime * (2 + GameManager.instance.settings.sensitivity / 2));
                             lastBrakeValue = breakValue;
                             lastGasValue = 0;
 
@@ -671,7 +671,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
     {
         // Guards against running during shutdown, when the wheel or GameManager may already be
         // destroyed.
-        if (steeringWheel != null && Application.isPlaying && SingletonBehaviour<GameManager>.instance != null)
+        if (steeringWheel != null && Application.isPlaying && GameManager.instance != null)
         {
             if (buttonSteering)
             {
@@ -691,7 +691,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 
     void OnEnable()
     {
-        if (steeringWheel != null && SingletonBehaviour<GameManager>.instance != null && SingletonBehaviour<GameManager>.instance.everythingSet)
+        if (steeringWheel != null && GameManager.instance != null && GameManager.instance.everythingSet)
         {
             if (buttonSteering)
             {
