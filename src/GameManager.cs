@@ -130,7 +130,7 @@ public class GameManager : SingletonBehaviour<GameManager> {
 			DontDestroyOnLoad(GameManager.instance);
 			objCreated = true;
 			_instance = this;
-			Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			settings = new GameSettings();
 			settings.Init();
 			_removeAds = PlayerPrefsX.GetBool("RemoveAds", false);
