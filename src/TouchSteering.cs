@@ -272,12 +272,12 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
     /// Called with true on press and false on release; while held, Update rotates cameraRotation
     /// from the camera's current wanted angle.
     /// </summary>
-    public void TurnCameraLeft(bool stared)
+    public void TurnCameraLeft(bool pressed)
     {
         carCamera.frontCarCamera = false;
         carCamera.topCarCamera = false;
 
-        if (stared)
+        if (pressed)
         {
             cameraRotation = carCamera.wantedRotationAngle;
             carCamera.autoRotate = false;
@@ -291,12 +291,12 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
         
     }
 
-    public void TurnCameraRight(bool stared)
+    public void TurnCameraRight(bool pressed)
     {
         carCamera.frontCarCamera = false;
         carCamera.topCarCamera = false;
 
-        if (stared)
+        if (pressed)
         {
             cameraRotation = carCamera.wantedRotationAngle;
             carCamera.autoRotate = false;
